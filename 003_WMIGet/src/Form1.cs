@@ -1,0 +1,374 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Data;
+using System.Text;
+using System.Windows.Forms;
+using System.Management;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace WMIGet
+{
+    /// <summary> 
+    /// Form 名 : Form1
+    /// 機能　　: WMIGetメインフォーム
+    /// </summary> 
+
+    public partial class Form1 : Form
+    {
+        public const int WM_COPYDATA = 0x4a;
+        public const int WM_USER = 1024;
+
+        private System.ComponentModel.IContainer components;
+
+        [DllImport("User32.dll")]
+        public static extern IntPtr FindWindow(String lpClassName, string lpWindowName);
+
+        [DllImport("User32.dll")]
+        public static extern IntPtr SendMessage(IntPtr hWnd, IntPtr Msg, IntPtr wParam, ref WMIGet.Form1.COPYDATASTRUCT lParam);
+
+        /// <summary>
+        /// The field order matches the native COPYDATASTRUCT layout of dwData, cbData, lpData, and
+        /// SendMessage depends on that order.
+        /// </summary>
+        public struct COPYDATASTRUCT
+        {
+            public IntPtr dwData;
+            public UInt32 cbData;
+            public String lpData;
+        }
+
+        public Form1()
+        {
+            InitializeComponent();
+
+            string[] cmds = System.Environment.GetCommandLineArgs();
+            int cmdc = cmds.Length;
+            // GetCommandLineArgs puts the executable path at index 0, so 7 means six arguments and
+            // 8 means a seventh one naming the output file.
+            if (cmdc == 7 || cmdc == 8)
+            {
+                this.ExecuteWMI();
+            }
+
+            // The process always exits here, so the form is never shown and each run does at most
+            // one query.
+            System.Environment.Exit(0);
+        }
+
+        //WMIGet処理
+        public void ExecuteWMI()
+        {
+            string param1 = "";
+            string param2 = "";
+            string param3 = "";
+            string param4 = "";
+            string param5 = "";
+            string param6 = "";
+            string param7 = "";
+            string param8 = "";
+            string param9 = "";
+            // Argument 1 is the management scope, 2 the class to query, 3 the field list, 4 the
+            // reply prefix, 5 the target dialog title, 6 "ON" to write the file, 7 the file name.
+            string[] str = System.Environment.GetCommandLineArgs();
+            int cmdc = str.Length;
+            if (cmdc == 7)
+            {
+                param1 = str[1];
+                param2 = str[2];
+                param3 = str[3];
+                param4 = str[4];
+                param5 = str[5];
+                param6 = str[6];
+                //7を受けて出力ファイルはデフォルト名称
+                param7 = "WMIResult.dat";
+            }
+            else if (cmdc == 8)
+            {
+                param1 = str[1];
+                param2 = str[2];
+                param3 = str[3];
+                param4 = str[4];
+                param5 = str[5];
+                param6 = str[6];
+                //8を受け入れ
+                param7 = str[7];
+            }
+            else
+            {
+                return;
+            }
+
+
+            string param3s = param3;
+            string[] strminilizearr = new string[30];
+            for (int i = 0; i < 30; i++)
+            {
+                strminilizearr[i] = "";
+            }
+
+            int mini = 0;
+            int sptc = -1;
+
+            //WMIのフィールド名 を「｜」分解して配列へ格納
+            if (param3s.IndexOf("|") == -1)
+            {
+                strminilizearr[0] = param3s;
+            }
+            else
+            {
+                // A segment is stored only when a '|' follows it, so "Name|Size|" gives two fields
+                // and text after the last '|' is dropped.
+                while (param3s.Length > 0)
+                {
+                    sptc = param3s.IndexOf("|");
+                    if (sptc == -1)
+                    {
+                        break;
+                    }
+                    strminilizearr[mini] = param3s.Substring(0, sptc);
+                    param3s = param3s.Substring(sptc + 1);
+                    mini++;
+                }
+            }
+
+
+            try
+            {
+                int num = 0;
+                //コマンドのフルパスを取得
+                string pPath = Application.ExecutablePath;
+                //コマンドのパスだけ取得（ファイル名を含まない部分
+                string dPath = Path.GetDirectoryName(pPath);
+                //出力ファイル名をフルパスに変換
+                string wPath = dPath + "\\" + param7;
+
+                //出力前に同名ファイル消滅
+                System.IO.File.Delete(wPath);
+
+                // Append mode is used, but the delete just above makes each run start from an
+                // empty file in the executable's folder.
+                StreamWriter writer = new StreamWriter(wPath, true, System.Text.Encoding.GetEncoding("shift_jis"));
+
+                //WMI情報の取得はここだけ
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(param1, "SELECT * FROM " + param2);
+
+                //WMIのクエリー文で射影した結果を出力用テキストバッファに格納
+                foreach (ManagementObject os in searcher.Get())
+                {
+                    ///
+                    /// 健(=パラメーターで指定したフィールド)１つに対して、項目(=パラメーターで指定されたフィールド名など)は複数を編集しての出力が選択できるように再設計(2017.06.17)
+                    ///
+
+                    //
+                    // 1レコード分の出力情報編集バッファ
+                    //
+                    string wResult = "";
+
+                    ///
+                    /// 取得したフィールドは　指定した項目数分　ループする 
+                    for (int n1= 0; n1 < 30; n1++)
+                    {
+                        // 編集開始位置が空なら終わり
+                        if (strminilizearr[1] == "")
+                        {
+                            //Version5(変換）
+                            param8 = os[strminilizearr[0]].ToString();
+                            // A one-field list takes this path, because the second slot is empty.
+                            wResult = param8;
+                            break;
+                        }
+
+                        //Version5(変換）
+                        param8 = os[strminilizearr[n1]].ToString();
+                        // Fields within one record are joined with a full-width comma, so the text
+                        // sent to the dialog keeps that character.
+                        if (n1 == 0)
+                        {
+                            wResult = param8;
+                        }
+                        else
+                        {
+                            wResult += "，" + param8;
+                        }
+                        // The field list ends at the first empty slot, so field names must be
+                        // contiguous from slot 0.
+                        if (strminilizearr[n1 + 1] == "")
+                        {
+                            break;
+                        }
+
+                    }
+
+                    // Records that are empty or exactly "File 1" are neither written nor sent, and
+                    // they do not advance the record count.
+                    if (wResult != "File 1"  &&  wResult != "")
+                    {
+                        // Only the file copy has the full-width commas turned into ASCII commas.
+                        string wkStr = wResult.Replace("，", ",");
+                        if (param6 == "ON")
+                        {       //結果はWMIResult.datへも書き込む
+                            writer.WriteLine(wkStr);
+                        }
+                        if (num == 0)
+                        {       //１レコード目は余分な区切り文字を出力しない
+                            param9 += wResult;
+                        }
+                        else
+                        {       //レコードの区切りは(｜）
+                            param9 = param9 + "｜" + wResult;
+                        }
+
+                        num += 1;
+                    }
+                }
+                writer.Close();
+
+                //総文字長を1500未満に制限
+                int outLength = param9.Length;
+                // The limit counts characters of the joined records only, before the argument 4
+                // prefix and ":" are added.
+                if (outLength < 1500)
+                {
+                    param9 = param4 + ":" + param9;
+                    //Winmgmtsへ結果を送信
+                    IntPtr formPtr = FindWindow("#32770", param5);
+                    // If no dialog of class "#32770" has the title from argument 5, nothing is
+                    // sent and the run ends quietly.
+                    if (formPtr.ToInt32() == 0)
+                    {
+                        return;
+                    }
+                    if (param9 != string.Empty)
+                    {
+                        byte[] lpBinary = System.Text.Encoding.Default.GetBytes(param9);
+                        int lpLength = lpBinary.Length;
+
+                        COPYDATASTRUCT mystr;
+                        mystr.dwData = IntPtr.Zero;
+                        mystr.lpData = param9;
+
+                        //受け側の文字列長に+1する2016-08-24
+                        mystr.cbData = ((UInt32)(lpLength + 1));
+
+                        // cbData is the Encoding.Default byte count plus one for the terminating
+                        // null. For example, "A:xy" is 4 bytes, so cbData is 5.
+                        SendMessage(formPtr, (IntPtr)WM_COPYDATA, IntPtr.Zero, ref mystr);
+                    }
+                }
+                else
+                {
+                    // The records are dropped here, and only the prefix and the overflow notice
+                    // are sent.
+                    param9 = param4 + ":サイズオーバー";
+                    //Winmgmtsへ結果を送信
+                    IntPtr formPtr = FindWindow("#32770", param5);
+                    if (formPtr.ToInt32() == 0)
+                    {
+                        return;
+                    }
+                    if (param9 != string.Empty)
+                    {
+                        byte[] lpBinary = System.Text.Encoding.Default.GetBytes(param9);
+                        int lpLength = lpBinary.Length;
+
+                        COPYDATASTRUCT mystr;
+                        mystr.dwData = IntPtr.Zero;
+                        mystr.lpData = param9;
+
+                        //受け側の文字列長に+1する2016-08-24
+                        mystr.cbData = ((UInt32)(lpLength + 1));
+
+                        SendMessage(formPtr, (IntPtr)WM_COPYDATA, IntPtr.Zero, ref mystr);
+                    }
+                }
+            }
+            catch
+            {
+                //Version5
+                param9 = param4 + ":調査不可";
+
+                //Winmgmtsへ結果を送信
+                IntPtr formPtr = FindWindow("#32770", param5);
+                if (formPtr.ToInt32() == 0)
+                {
+                    return;
+                }
+                if (param9 != string.Empty)
+                {
+                    byte[] lpBinary = System.Text.Encoding.Default.GetBytes(param9);
+                    int lpLength = lpBinary.Length;
+
+                    //Version5
+                    COPYDATASTRUCT mystr;
+                    mystr.dwData = IntPtr.Zero;
+                    mystr.lpData = param9;
+
+                    //受け側の文字列長に+1する2016-08-24
+                    mystr.cbData = ((UInt32)(lpLength + 1));
+
+                    SendMessage(formPtr, (IntPtr)WM_COPYDATA, IntPtr.Zero, ref mystr);
+                }
+            }
+        }
+
+        protected override void WndProc(ref Message m)
+        {
+            COPYDATASTRUCT mystr = new COPYDATASTRUCT();
+            Type mytype = mystr.GetType();
+
+            switch (m.Msg)
+            {
+                case WM_COPYDATA:
+                    mystr = (COPYDATASTRUCT)m.GetLParam(mytype);
+                    break;
+            }
+
+            base.WndProc(ref m);
+        }
+
+        //独自追加(破棄)
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+
+        //デザイナーサポートに必要なメソッドです。
+        //このメソッドの内容をコード エディターで変更しないでください。
+        private void InitializeComponent()
+        {
+            this.Execute = new System.Windows.Forms.Button();
+            this.SuspendLayout();
+            this.Execute.Location = new System.Drawing.Point(0, 0);
+            this.Execute.Name = "Execute";
+            this.Execute.Size = new System.Drawing.Size(75, 23);
+            this.Execute.TabIndex = 0;
+            this.Execute.Text = "Execute";
+            this.Execute.UseVisualStyleBackColor = true;
+            this.Execute.Click += new System.EventHandler(this.Execute_Click);
+            //
+            // Form1
+            //
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(115, 0);
+            this.Controls.Add(this.Execute);
+            this.Name = "Form1";
+            this.Text = "WMIGet";
+            this.ResumeLayout(false);
+
+        }
+        private System.Windows.Forms.Button Execute;
+
+        private void Execute_Click(object sender, EventArgs e)
+        {
+
+        }
+    }
+}
