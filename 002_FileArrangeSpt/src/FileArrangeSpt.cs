@@ -250,7 +250,7 @@ namespace FileArrangeSpt
                     foreach (string FolderPath in Directory.GetDirectories(CollectFolder))
                     {
                         //親フォルダ取得
-                        iPos = FolderPath.LastIndexOf("\\");
+                        iPos = FolderPath.LastIndexOf(Path.DirectorySeparatorChar);
                         ParentFolderName = FolderPath.Substring(iPos + 1);
 
                         // The search is recursive inside each subfolder. Files lying directly in
