@@ -8,7 +8,6 @@
 // 答えるクエリは SELECT * FROM <クラス> [WHERE <プロパティ>=<値>] だけ。
 //===============================================================
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -94,17 +93,18 @@ namespace System.Management
                     instance = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
                     instances.Add(instance);
                 }
+                string name = line.Substring(0, pos);
                 string value = line.Substring(pos + 1);
                 if (value.StartsWith("{") && value.EndsWith("}"))
                 {
                     value = value.Substring(1, value.Length - 2);
-                    instance[line.Substring(0, pos)] = value == "" ? new string[0] : value.Split(',');
+                    instance[name] = value == "" ? new string[0] : value.Split(',');
                 }
                 else
                 {
-                    instance[line.Substring(0, pos)] = value;
+                    instance[name] = value;
                 }
-                names.Add(line.Substring(0, pos));
+                names.Add(name);
             }
 
             //==== WHERE <プロパティ>=<値> : 引用符は外し、大文字小文字は区別しない (TRUE と True は同じ)
@@ -147,7 +147,7 @@ namespace System.Management
     {
         private PropertyDataCollection properties;
 
-        public ManagementObject(PropertyDataCollection properties)
+        internal ManagementObject(PropertyDataCollection properties)
         {
             this.properties = properties;
         }
@@ -191,7 +191,7 @@ namespace System.Management
     {
         private object value;
 
-        public PropertyData(object value)
+        internal PropertyData(object value)
         {
             this.value = value;
         }
