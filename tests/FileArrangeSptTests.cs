@@ -103,8 +103,24 @@ namespace Tests
             Find<TextBox>(form, "textBox_CollectFolder").Text = root;
             Assert.Equal(new[] { "エラー" }, Click(form, "button_Execute", DialogResult.OK));
 
-            Assert.False(form.IsDisposed);
             Assert.Equal(new[] { Path.Combine(root, "loose.txt") }, Directory.GetFileSystemEntries(root));
+
+            // コピーできないファイル (開いたまま) があれば、完了とせずフォルダも消さない
+            Directory.CreateDirectory(Path.Combine(root, "A", "sub"));
+            File.WriteAllText(Path.Combine(root, "A", "x.txt"), "1");
+            Find<TextBox>(form, "textBox_SaveFolder").Text = ExeRun.NewFolder();
+            Find<CheckBox>(form, "checkBox_DeleteFolder").Checked = true;
+            using (File.Open(Path.Combine(root, "A", "x.txt"), FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                Assert.Equal(new[] { "エラー" }, Click(form, "button_Execute", DialogResult.OK));
+            }
+
+            // 削除するとき、同じ名前になるファイルは上書きせずに止める
+            File.WriteAllText(Path.Combine(root, "A", "sub", "x.txt"), "2");
+            Assert.Equal(new[] { "エラー" }, Click(form, "button_Execute", DialogResult.OK));
+            Assert.Equal(2, Directory.GetFiles(Path.Combine(root, "A"), "*", SearchOption.AllDirectories).Length);
+
+            Assert.False(form.IsDisposed);
             form.Close();
         }
 

@@ -11,8 +11,8 @@ namespace Tests
 {
     public class NetAdptInfoTests
     {
-        [Fact]
-        public void WritesOneLinePerIPEnabledAdapter()
+        // 3 つのアダプタの機械で NetAdptInfo.exe を走らせ、出力の行を返す。extraConfiguration は構成の最後に足す
+        private static string[] RunOnAdapters(string extraConfiguration, out int exitCode)
         {
             string exeFolder = ExeRun.CopyExeFolder("001_NetAdptInfo/src");
             string wmi = ExeRun.NewFolder();
@@ -29,27 +29,44 @@ namespace Tests
                 "Index=4\nCaption=[4] WAN\nDescription=WAN\nIPEnabled=False\nDHCPEnabled=False\nSettingID=guid-wan\n\n" +
                 "Index=9\nCaption=[9] WLAN\nDescription=WLAN\nIPEnabled=True\nMACAddress=66:77:88:99:AA:BB\n" +
                 "IPAddress={10.1.2.3}\nDefaultIPGateway={}\nIPSubnet={255.0.0.0}\n" +
-                "DNSServerSearchOrder={10.0.0.53,10.0.0.54}\nDHCPEnabled=False\nSettingID=guid-wlan\n");
+                "DNSServerSearchOrder={10.0.0.53,10.0.0.54}\nDHCPEnabled=False\nSettingID=guid-wlan\n" + extraConfiguration);
             string registry = ExeRun.NewFolder();
             string interfaces = Path.Combine(registry, "LocalMachine", "system", "currentcontrolset", "services", "tcpip", "parameters", "interfaces");
             Directory.CreateDirectory(Path.Combine(interfaces, "guid-lan"));
             Directory.CreateDirectory(Path.Combine(interfaces, "guid-wlan"));
-            File.WriteAllText(Path.Combine(interfaces, "guid-lan", "values.xml"), "<values>\n<value name=\"NameServer\" type=\"string\"></value>\n</values>\n");
+            // guid-lan には NameServer の値が無い (DHCP の DNS)
             File.WriteAllText(Path.Combine(interfaces, "guid-wlan", "values.xml"), "<values>\n<value name=\"NameServer\" type=\"string\">10.0.0.53</value>\n</values>\n");
 
-            int exitCode = ExeRun.Run(Path.Combine(exeFolder, "NetAdptInfo.exe"), new Dictionary<string, string>
+            exitCode = ExeRun.Run(Path.Combine(exeFolder, "NetAdptInfo.exe"), new Dictionary<string, string>
             {
                 { "WMI_REPOSITORY", wmi },
                 { "MONO_REGISTRY_PATH", registry },
             });
+            return File.ReadAllLines(Path.Combine(exeFolder, "Data", "NetAdptInfo.dat"), Encoding.GetEncoding("shift_jis"));
+        }
+
+        [Fact]
+        public void WritesOneLinePerIPEnabledAdapter()
+        {
+            int exitCode;
+            string[] lines = RunOnAdapters("", out exitCode);
 
             Assert.Equal(0, exitCode);
-            string[] lines = File.ReadAllLines(Path.Combine(exeFolder, "Data", "NetAdptInfo.dat"), Encoding.GetEncoding("shift_jis"));
             Assert.Equal(2, lines.Length);
             Assert.Equal(new[] { "2", "[2] LAN", "LAN", "True", "00:11:22:33:44:55", "192.168.0.5,fe80::5,", "192.168.0.1,",
                 "255.255.255.0,64,", "192.168.0.1,", "True", "True", "example.local", "イーサネット" }, lines[0].Split('｜'));
             Assert.Equal(new[] { "9", "[9] WLAN", "WLAN", "True", "66:77:88:99:AA:BB", "10.1.2.3,", "",
                 "255.0.0.0,", "10.0.0.53,10.0.0.54,", "False", "False", "example.local", "Wi-Fi" }, lines[1].Split('｜'));
+        }
+
+        [Fact]
+        public void KeepsTheLinesWrittenBeforeAFailingAdapter()
+        {
+            // インターフェイスのキーが無いアダプタで止まっても、それまでの行はファイルに残る
+            int exitCode;
+            string[] lines = RunOnAdapters("\nIndex=11\nCaption=[11] VPN\nIPEnabled=True\nDHCPEnabled=False\nSettingID=guid-vpn\n", out exitCode);
+
+            Assert.Equal(2, lines.Length);
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace Tests
         public WMIGetTests()
         {
             Directory.CreateDirectory(Path.Combine(wmi, "root", "cimv2"));
-            File.WriteAllText(Path.Combine(wmi, "root", "cimv2", "Win32_LogicalDisk"), "Name=C:\nSize=100\n\nName=D:\nSize=200\n");
+            File.WriteAllText(Path.Combine(wmi, "root", "cimv2", "Win32_LogicalDisk"), "Name=C:\nSize=100\n\nName=D:\nSize=200\n\nName=E:\n");
             // 呼び出し側のダイアログ (クラス #32770) が開いている
             Directory.CreateDirectory(Path.Combine(windows, "#32770"));
             dialog = Path.Combine(windows, "#32770", "WMI照会");
@@ -37,8 +37,9 @@ namespace Tests
         {
             Assert.Equal(0, Run("root\\cimv2", "Win32_LogicalDisk", "Name|Size|", "DISK", "WMI照会", "ON"));
 
-            Assert.Equal(new[] { "C:,100", "D:,200" }, File.ReadAllLines(Path.Combine(exeFolder, "WMIResult.dat"), Encoding.GetEncoding("shift_jis")));
-            Assert.Equal("DISK:C:，100｜D:，200\n", File.ReadAllText(dialog));
+            // E: の Size は null で、空の値になる
+            Assert.Equal(new[] { "C:,100", "D:,200", "E:," }, File.ReadAllLines(Path.Combine(exeFolder, "WMIResult.dat"), Encoding.GetEncoding("shift_jis")));
+            Assert.Equal("DISK:C:，100｜D:，200｜E:，\n", File.ReadAllText(dialog));
         }
 
         [Fact]
@@ -61,7 +62,7 @@ namespace Tests
             Assert.Equal(0, Run("root\\cimv2", "Win32_LogicalDisk", "Name|", "E", "閉じた画面", "ON"));
             Assert.Equal(0, Run("root\\cimv2", "Win32_LogicalDisk", "Name|", "F", "WMI照会"));
 
-            Assert.Equal(new[] { "A:C:｜D:", "B:サイズオーバー", "C:調査不可", "D:調査不可" }, File.ReadAllLines(dialog));
+            Assert.Equal(new[] { "A:C:｜D:｜E:", "B:サイズオーバー", "C:調査不可", "D:調査不可" }, File.ReadAllLines(dialog));
             Assert.Equal(new[] { dialog }, Directory.GetFiles(windows, "*", SearchOption.AllDirectories));
         }
     }

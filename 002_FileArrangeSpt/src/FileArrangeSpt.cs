@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
@@ -55,8 +56,8 @@ namespace FileArrangeSpt
                 // If the key or value is missing, or Parse fails, the exception is swallowed and
                 // LocalPort keeps 17777.
                 string CheckPort = (string)rk1.GetValue(ValueName);
-                LocalPort = Int32.Parse(CheckPort);
                 rk1.Close();
+                LocalPort = Int32.Parse(CheckPort);
             }
             catch
             {
@@ -233,14 +234,15 @@ namespace FileArrangeSpt
                 DeleteFlag = "ON";
             }
 
-            // Any exception here abandons the remaining subfolders and falls through to the
-            // registry writes and the completion message.
+            // Any exception here abandons the remaining subfolders, shows the error and leaves the
+            // form open, without the registry writes and the completion message.
             try
             {
                 string SourceFile="";
                 string DestFile="";
                 string ParentFolderName="";
                 int iPos=0;
+                HashSet<string> CopiedFiles = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
                 //回収済みファイルのトップフォルダ以下検索
                 if (Directory.Exists(CollectFolder) == true)
@@ -263,8 +265,13 @@ namespace FileArrangeSpt
                             // names are dropped. For example, Collect\A\sub\x.txt becomes
                             // Save\A_x.txt. Files with the same name anywhere under one subfolder
                             // land on the same target, and with overwrite true the last one copied
-                            // wins.
+                            // wins, unless the folder is to be deleted: then the second one stops
+                            // the run before the first copy is overwritten.
                             DestFile = SaveFolder + "\\" + ParentFolderName + "_" + Path.GetFileName(FilePath);
+                            if (DeleteFlag == "ON" && CopiedFiles.Add(DestFile) == false)
+                            {
+                                throw new IOException("同じ名前のファイルがあります。" + DestFile);
+                            }
                             File.Copy(SourceFile, DestFile, true);
                         }
 
@@ -293,9 +300,10 @@ namespace FileArrangeSpt
                     return;
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                MessageBox.Show("ファイルの集結に失敗しました。" + Environment.NewLine + ex.Message, "エラー", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
             }
 
 

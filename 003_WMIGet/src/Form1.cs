@@ -174,14 +174,15 @@ namespace WMIGet
                         if (strminilizearr[1] == "")
                         {
                             //Version5(変換）
-                            param8 = os[strminilizearr[0]].ToString();
+                            param8 = Convert.ToString(os[strminilizearr[0]]);
                             // A one-field list takes this path, because the second slot is empty.
+                            // A null property value becomes "".
                             wResult = param8;
                             break;
                         }
 
                         //Version5(変換）
-                        param8 = os[strminilizearr[n1]].ToString();
+                        param8 = Convert.ToString(os[strminilizearr[n1]]);
                         // Fields within one record are joined with a full-width comma, so the text
                         // sent to the dialog keeps that character.
                         if (n1 == 0)
@@ -192,9 +193,9 @@ namespace WMIGet
                         {
                             wResult += "，" + param8;
                         }
-                        // The field list ends at the first empty slot, so field names must be
-                        // contiguous from slot 0.
-                        if (strminilizearr[n1 + 1] == "")
+                        // The field list ends at the first empty slot or at the last slot, so
+                        // field names must be contiguous from slot 0.
+                        if (n1 + 1 == strminilizearr.Length || strminilizearr[n1 + 1] == "")
                         {
                             break;
                         }

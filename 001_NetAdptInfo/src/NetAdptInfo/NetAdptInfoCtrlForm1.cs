@@ -38,8 +38,8 @@ namespace NetAdptInfo
 
             GetNetworkAdapterConfiguration();
             // Exiting inside the constructor ends the process before the form is ever shown. The
-            // exit code is always 0, since every failure above is caught and dropped.
-            Environment.Exit(0);
+            // exit code is 1 when collecting or writing the adapter data failed, else 0.
+            Environment.Exit(Environment.ExitCode);
         }
 
         //**********************************************************************
@@ -84,9 +84,9 @@ namespace NetAdptInfo
                 RegistryKey regkey04 = Registry.LocalMachine.OpenSubKey(keyName04);
                 string valName04 = "Port";
                 string val04 = (String)regkey04.GetValue(valName04);
+                regkey04.Close();
                 // A missing or non-numeric Port throws, and LocalPort keeps its default of 17777.
                 LocalPort = Int32.Parse(val04);
-                regkey04.Close();
             } catch (Exception ex) {
             }
             //----------------------------------------------------------
@@ -119,10 +119,11 @@ namespace NetAdptInfo
                 File.Delete(fileOutput);
             } catch (Exception ex) {
             }
+            StreamWriter fileStream = null;
             try {
                 // The writer appends, so the delete above is what makes each run start from an
                 // empty file.
-                StreamWriter fileStream = new StreamWriter(fileOutput, true, Encoding.GetEncoding("shift_jis"));
+                fileStream = new StreamWriter(fileOutput, true, Encoding.GetEncoding("shift_jis"));
                 String index = "";
                 String caption = "";
                 String description = "";
@@ -216,8 +217,7 @@ namespace NetAdptInfo
                         foreach (string dns in dnss) dnsServerSearchOrder += dns + ",";
                     }
                     dhcpEnabled = queryObj["DHCPEnabled"].ToString();
-                    // This runs a fresh WMI query for every adapter. A missing NameServer value
-                    // throws inside it and ends the whole output loop.
+                    // This runs a fresh WMI query for every adapter.
                     bool isAuto = IsDNSAuto(caption);        // 接続名
                     //          true = 自動 ／ false = DNSサーバを設定している
                     if (isAuto) {           // Auto Connect
@@ -260,16 +260,18 @@ namespace NetAdptInfo
                     }
                 }
 
-                // Close flushes the buffered lines, and nothing else would before
-                // Environment.Exit.
-                fileStream.Close();
-
             } catch (Exception ex) {
+                Environment.ExitCode = 1;
+            } finally {
+                // Close flushes the buffered lines, and nothing else would before
+                // Environment.Exit, so it also runs when the loop fails.
+                if (fileStream != null) fileStream.Close();
             }
         }
         /// <summary>
-        /// Returns true only when the adapter's NameServer value is empty, meaning DNS comes from
-        /// DHCP. A static DNS entry, or no IP-enabled adapter with that caption, gives false.
+        /// Returns true only when the adapter's NameServer value is empty or missing, meaning DNS
+        /// comes from DHCP. A static DNS entry, or no IP-enabled adapter with that caption, gives
+        /// false.
         /// </summary>
         public bool IsDNSAuto(string adapter) {           // true = 自動 ／ false = DNSサーバを設定している
             string query = "SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled=TRUE";
@@ -281,7 +283,7 @@ namespace NetAdptInfo
                     string keynam = "SYSTEM\\CurrentControlSet\\Services\\Tcpip\\Parameters\\Interfaces\\";
                     keynam += adapter1.Properties["SettingID"].Value.ToString();
                     RegistryKey regkey = Registry.LocalMachine.OpenSubKey(keynam);
-                    string val = regkey.GetValue("NameServer").ToString();
+                    string val = regkey.GetValue("NameServer", "").ToString();
                     regkey.Close();
                     if (val.Trim() != "") {
                         return false;
