@@ -60,40 +60,40 @@ namespace WMIGet
         //WMIGet処理
         public void ExecuteWMI()
         {
-            string param1 = "";
-            string param2 = "";
-            string param3 = "";
-            string param4 = "";
-            string param5 = "";
-            string param6 = "";
-            string param7 = "";
-            string param8 = "";
-            string param9 = "";
+            string scope = "";
+            string className = "";
+            string fieldList = "";
+            string replyPrefix = "";
+            string dialogTitle = "";
+            string writeFlag = "";
+            string outputFileName = "";
+            string fieldValue = "";
+            string replyText = "";
             // Argument 1 is the management scope, 2 the class to query, 3 the field list, 4 the
             // reply prefix, 5 the target dialog title, 6 "ON" to write the file, 7 the file name.
-            string[] str = System.Environment.GetCommandLineArgs();
-            int cmdc = str.Length;
+            string[] cmds = System.Environment.GetCommandLineArgs();
+            int cmdc = cmds.Length;
             if (cmdc == 7)
             {
-                param1 = str[1];
-                param2 = str[2];
-                param3 = str[3];
-                param4 = str[4];
-                param5 = str[5];
-                param6 = str[6];
+                scope = cmds[1];
+                className = cmds[2];
+                fieldList = cmds[3];
+                replyPrefix = cmds[4];
+                dialogTitle = cmds[5];
+                writeFlag = cmds[6];
                 //7を受けて出力ファイルはデフォルト名称
-                param7 = "WMIResult.dat";
+                outputFileName = "WMIResult.dat";
             }
             else if (cmdc == 8)
             {
-                param1 = str[1];
-                param2 = str[2];
-                param3 = str[3];
-                param4 = str[4];
-                param5 = str[5];
-                param6 = str[6];
+                scope = cmds[1];
+                className = cmds[2];
+                fieldList = cmds[3];
+                replyPrefix = cmds[4];
+                dialogTitle = cmds[5];
+                writeFlag = cmds[6];
                 //8を受け入れ
-                param7 = str[7];
+                outputFileName = cmds[7];
             }
             else
             {
@@ -101,48 +101,47 @@ namespace WMIGet
             }
 
 
-            string param3s = param3;
-            string[] strminilizearr = new string[30];
+            string[] fieldNames = new string[30];
             for (int i = 0; i < 30; i++)
             {
-                strminilizearr[i] = "";
+                fieldNames[i] = "";
             }
 
-            int mini = 0;
-            int sptc = -1;
+            int fieldCount = 0;
+            int separatorPos = -1;
 
             //WMIのフィールド名 を「｜」分解して配列へ格納
-            if (param3s.IndexOf("|") == -1)
+            if (fieldList.IndexOf("|") == -1)
             {
-                strminilizearr[0] = param3s;
+                fieldNames[0] = fieldList;
             }
             else
             {
                 // A segment is stored only when a '|' follows it, so "Name|Size|" gives two fields
                 // and text after the last '|' is dropped.
-                while (param3s.Length > 0)
+                while (fieldList.Length > 0)
                 {
-                    sptc = param3s.IndexOf("|");
-                    if (sptc == -1)
+                    separatorPos = fieldList.IndexOf("|");
+                    if (separatorPos == -1)
                     {
                         break;
                     }
-                    strminilizearr[mini] = param3s.Substring(0, sptc);
-                    param3s = param3s.Substring(sptc + 1);
-                    mini++;
+                    fieldNames[fieldCount] = fieldList.Substring(0, separatorPos);
+                    fieldList = fieldList.Substring(separatorPos + 1);
+                    fieldCount++;
                 }
             }
 
 
             try
             {
-                int num = 0;
+                int recordCount = 0;
                 //コマンドのフルパスを取得
                 string pPath = Application.ExecutablePath;
                 //コマンドのパスだけ取得（ファイル名を含まない部分
                 string dPath = Path.GetDirectoryName(pPath);
                 //出力ファイル名をフルパスに変換
-                string wPath = dPath + "\\" + param7;
+                string wPath = dPath + "\\" + outputFileName;
 
                 //出力前に同名ファイル消滅
                 System.IO.File.Delete(wPath);
@@ -152,7 +151,7 @@ namespace WMIGet
                 StreamWriter writer = new StreamWriter(wPath, true, System.Text.Encoding.GetEncoding("shift_jis"));
 
                 //WMI情報の取得はここだけ
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(param1, "SELECT * FROM " + param2);
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, "SELECT * FROM " + className);
 
                 //WMIのクエリー文で射影した結果を出力用テキストバッファに格納
                 foreach (ManagementObject os in searcher.Get())
@@ -171,31 +170,31 @@ namespace WMIGet
                     for (int n1= 0; n1 < 30; n1++)
                     {
                         // 編集開始位置が空なら終わり
-                        if (strminilizearr[1] == "")
+                        if (fieldNames[1] == "")
                         {
                             //Version5(変換）
-                            param8 = Convert.ToString(os[strminilizearr[0]]);
+                            fieldValue = Convert.ToString(os[fieldNames[0]]);
                             // A one-field list takes this path, because the second slot is empty.
                             // A null property value becomes "".
-                            wResult = param8;
+                            wResult = fieldValue;
                             break;
                         }
 
                         //Version5(変換）
-                        param8 = Convert.ToString(os[strminilizearr[n1]]);
+                        fieldValue = Convert.ToString(os[fieldNames[n1]]);
                         // Fields within one record are joined with a full-width comma, so the text
                         // sent to the dialog keeps that character.
                         if (n1 == 0)
                         {
-                            wResult = param8;
+                            wResult = fieldValue;
                         }
                         else
                         {
-                            wResult += "，" + param8;
+                            wResult += "，" + fieldValue;
                         }
                         // The field list ends at the first empty slot or at the last slot, so
                         // field names must be contiguous from slot 0.
-                        if (n1 + 1 == strminilizearr.Length || strminilizearr[n1 + 1] == "")
+                        if (n1 + 1 == fieldNames.Length || fieldNames[n1 + 1] == "")
                         {
                             break;
                         }
@@ -207,122 +206,122 @@ namespace WMIGet
                     if (wResult != "File 1"  &&  wResult != "")
                     {
                         // Only the file copy has the full-width commas turned into ASCII commas.
-                        string wkStr = wResult.Replace("，", ",");
-                        if (param6 == "ON")
+                        string fileLine = wResult.Replace("，", ",");
+                        if (writeFlag == "ON")
                         {       //結果はWMIResult.datへも書き込む
-                            writer.WriteLine(wkStr);
+                            writer.WriteLine(fileLine);
                         }
-                        if (num == 0)
+                        if (recordCount == 0)
                         {       //１レコード目は余分な区切り文字を出力しない
-                            param9 += wResult;
+                            replyText += wResult;
                         }
                         else
                         {       //レコードの区切りは(｜）
-                            param9 = param9 + "｜" + wResult;
+                            replyText = replyText + "｜" + wResult;
                         }
 
-                        num += 1;
+                        recordCount += 1;
                     }
                 }
                 writer.Close();
 
                 //総文字長を1500未満に制限
-                int outLength = param9.Length;
+                int outLength = replyText.Length;
                 // The limit counts characters of the joined records only, before the argument 4
                 // prefix and ":" are added.
                 if (outLength < 1500)
                 {
-                    param9 = param4 + ":" + param9;
+                    replyText = replyPrefix + ":" + replyText;
                     //Winmgmtsへ結果を送信
-                    IntPtr formPtr = FindWindow("#32770", param5);
+                    IntPtr formPtr = FindWindow("#32770", dialogTitle);
                     // If no dialog of class "#32770" has the title from argument 5, nothing is
                     // sent and the run ends quietly.
                     if (formPtr.ToInt32() == 0)
                     {
                         return;
                     }
-                    if (param9 != string.Empty)
+                    if (replyText != string.Empty)
                     {
-                        byte[] lpBinary = System.Text.Encoding.Default.GetBytes(param9);
+                        byte[] lpBinary = System.Text.Encoding.Default.GetBytes(replyText);
                         int lpLength = lpBinary.Length;
 
-                        COPYDATASTRUCT mystr;
-                        mystr.dwData = IntPtr.Zero;
-                        mystr.lpData = param9;
+                        COPYDATASTRUCT copyData;
+                        copyData.dwData = IntPtr.Zero;
+                        copyData.lpData = replyText;
 
                         //受け側の文字列長に+1する2016-08-24
-                        mystr.cbData = ((UInt32)(lpLength + 1));
+                        copyData.cbData = ((UInt32)(lpLength + 1));
 
                         // cbData is the Encoding.Default byte count plus one for the terminating
                         // null. For example, "A:xy" is 4 bytes, so cbData is 5.
-                        SendMessage(formPtr, (IntPtr)WM_COPYDATA, IntPtr.Zero, ref mystr);
+                        SendMessage(formPtr, (IntPtr)WM_COPYDATA, IntPtr.Zero, ref copyData);
                     }
                 }
                 else
                 {
                     // The records are dropped here, and only the prefix and the overflow notice
                     // are sent.
-                    param9 = param4 + ":サイズオーバー";
+                    replyText = replyPrefix + ":サイズオーバー";
                     //Winmgmtsへ結果を送信
-                    IntPtr formPtr = FindWindow("#32770", param5);
+                    IntPtr formPtr = FindWindow("#32770", dialogTitle);
                     if (formPtr.ToInt32() == 0)
                     {
                         return;
                     }
-                    if (param9 != string.Empty)
+                    if (replyText != string.Empty)
                     {
-                        byte[] lpBinary = System.Text.Encoding.Default.GetBytes(param9);
+                        byte[] lpBinary = System.Text.Encoding.Default.GetBytes(replyText);
                         int lpLength = lpBinary.Length;
 
-                        COPYDATASTRUCT mystr;
-                        mystr.dwData = IntPtr.Zero;
-                        mystr.lpData = param9;
+                        COPYDATASTRUCT copyData;
+                        copyData.dwData = IntPtr.Zero;
+                        copyData.lpData = replyText;
 
                         //受け側の文字列長に+1する2016-08-24
-                        mystr.cbData = ((UInt32)(lpLength + 1));
+                        copyData.cbData = ((UInt32)(lpLength + 1));
 
-                        SendMessage(formPtr, (IntPtr)WM_COPYDATA, IntPtr.Zero, ref mystr);
+                        SendMessage(formPtr, (IntPtr)WM_COPYDATA, IntPtr.Zero, ref copyData);
                     }
                 }
             }
             catch
             {
                 //Version5
-                param9 = param4 + ":調査不可";
+                replyText = replyPrefix + ":調査不可";
 
                 //Winmgmtsへ結果を送信
-                IntPtr formPtr = FindWindow("#32770", param5);
+                IntPtr formPtr = FindWindow("#32770", dialogTitle);
                 if (formPtr.ToInt32() == 0)
                 {
                     return;
                 }
-                if (param9 != string.Empty)
+                if (replyText != string.Empty)
                 {
-                    byte[] lpBinary = System.Text.Encoding.Default.GetBytes(param9);
+                    byte[] lpBinary = System.Text.Encoding.Default.GetBytes(replyText);
                     int lpLength = lpBinary.Length;
 
                     //Version5
-                    COPYDATASTRUCT mystr;
-                    mystr.dwData = IntPtr.Zero;
-                    mystr.lpData = param9;
+                    COPYDATASTRUCT copyData;
+                    copyData.dwData = IntPtr.Zero;
+                    copyData.lpData = replyText;
 
                     //受け側の文字列長に+1する2016-08-24
-                    mystr.cbData = ((UInt32)(lpLength + 1));
+                    copyData.cbData = ((UInt32)(lpLength + 1));
 
-                    SendMessage(formPtr, (IntPtr)WM_COPYDATA, IntPtr.Zero, ref mystr);
+                    SendMessage(formPtr, (IntPtr)WM_COPYDATA, IntPtr.Zero, ref copyData);
                 }
             }
         }
 
         protected override void WndProc(ref Message m)
         {
-            COPYDATASTRUCT mystr = new COPYDATASTRUCT();
-            Type mytype = mystr.GetType();
+            COPYDATASTRUCT copyData = new COPYDATASTRUCT();
+            Type mytype = copyData.GetType();
 
             switch (m.Msg)
             {
                 case WM_COPYDATA:
-                    mystr = (COPYDATASTRUCT)m.GetLParam(mytype);
+                    copyData = (COPYDATASTRUCT)m.GetLParam(mytype);
                     break;
             }
 
