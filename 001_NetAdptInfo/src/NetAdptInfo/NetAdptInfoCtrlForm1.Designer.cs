@@ -1,4 +1,3 @@
-#pragma warning restore 1591
 namespace NetAdptInfo
 {
 	partial class NetAdptInfoCtrlForm1
@@ -37,6 +36,5 @@ namespace NetAdptInfo
 			this.Text = "NetAdptInfoCtrl";
 			this.ResumeLayout(false);
 		}
-		#pragma warning restore 1591
 	}
 }

@@ -103,9 +103,8 @@ namespace NetAdptInfo
             } catch (Exception ex) {
             }
 
-            String fileLog = Application.ExecutablePath;
             // This is the executable's folder, not AppDir from the registry.
-            AppDirectory = Path.GetDirectoryName(fileLog);
+            AppDirectory = Path.GetDirectoryName(Application.ExecutablePath);
         }
 
         public void GetNetworkAdapterConfiguration()
@@ -151,11 +150,11 @@ namespace NetAdptInfo
                     adapterCaption[ii] = "";
                     adapterDescription[ii] = "";
                 }
-                ManagementObjectSearcher searcher1 =
+                ManagementObjectSearcher computerSystemSearcher =
                               new ManagementObjectSearcher(
                                       "root\\CIMV2",
                                       "SELECT * FROM Win32_ComputerSystem");
-                foreach (ManagementObject queryObj in searcher1.Get()) {
+                foreach (ManagementObject queryObj in computerSystemSearcher.Get()) {
                     // With several instances, the last Domain read wins.
                     domainDNS = (String)queryObj["Domain"];
                 }
@@ -173,12 +172,12 @@ namespace NetAdptInfo
                     adapterDescription[tempCnt] = (String)queryObj["Description"];
                     tempCnt++;
                 }
-                ManagementObjectSearcher searcher0 =
+                ManagementObjectSearcher configurationSearcher =
                                 new ManagementObjectSearcher(
                                         "root\\CIMV2",
                                         "SELECT * FROM Win32_NetworkAdapterConfiguration");
 
-                foreach (ManagementObject queryObj in searcher0.Get()) {
+                foreach (ManagementObject queryObj in configurationSearcher.Get()) {
                     index = queryObj["Index"].ToString();
                     caption = (String)queryObj["Caption"];
                     description = (String)queryObj["Description"];
@@ -197,8 +196,8 @@ namespace NetAdptInfo
                         defaultIPGateway = "";
                     } else {
                         defaultIPGateway = "";
-                        string[] suminps = (string[])queryObj["DefaultIPGateway"];
-                        foreach (string suminp in suminps) defaultIPGateway += suminp + ",";
+                        string[] gateways = (string[])queryObj["DefaultIPGateway"];
+                        foreach (string gateway in gateways) defaultIPGateway += gateway + ",";
                     }
                     ipSubnet          = "";
                     if (queryObj["IPSubnet"] == null) {
